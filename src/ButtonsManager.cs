@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ButtonsManager : MonoBehaviour
+{
+    public List<float> yPositionList;
+
+    // Use this for initialization
+    void Start()
+    {
+        int j = 0;
+
+        // Records the world y of each direct child, in hierarchy order, after any entries already
+        // in the list.
+        foreach (Transform i in transform)
+        {
+            if (j >= 0)
+            {
+                yPositionList.Add(i.transform.position.y);
+            }
+            j++;
+        }
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.Rendering;
+
+public class Rotation : MonoBehaviour
+{
+    public float speed = 5;
+
+    public PushSwitch pushSwitch;
+    private bool flag;
+
+    private void Start()
+    {
+        // Spins every frame without a switch, otherwise only while switchOn; speed is degrees per
+        // frame.
+        flag = (pushSwitch == null) ? true : false;
+    }
+
+    private void Update()
+    {
+        if (pushSwitch != null)
+        {
+            flag = pushSwitch.switchOn;
+        }
+
+        if (!flag)
+        {
+            return;
+        }
+
+        this.transform.Rotate(new Vector3(0, 0, speed));
+    }
+}

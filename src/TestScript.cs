@@ -1,0 +1,25 @@
+using UnityEngine;
+
+[RequireComponent(typeof(ParticleSystem))]
+public class TestScript : MonoBehaviour
+{
+    ParticleSystem part;
+
+    public float time;
+
+    // Use this for initialization
+    void Start()
+    {
+        part = GetComponent<ParticleSystem>();
+        // A fixed seed makes every replay emit the same particles.
+        part.randomSeed = 1;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        // Restarts each frame and fast-forwards to time, so the frame always shows the state at
+        // time.
+        part.Simulate(time, true, true);
+    }
+}
