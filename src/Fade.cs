@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 internal enum Fade
 {
     /// <summary>
-    /// fadeIN is 0, so an uninitialized Fade field means fading in.
+    /// fadeIn is 0, so an uninitialized Fade field means fading in.
     /// </summary>
-    fadeIN, fadeOut
+    fadeIn, fadeOut
 }

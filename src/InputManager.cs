@@ -41,6 +41,7 @@ public class InputManager : MonoBehaviour
         if (instance == null)
         {
             instance = this;
+            SaveScript.Load();
         }
         else
         {

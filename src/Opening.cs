@@ -65,6 +65,7 @@ public class Opening : MonoBehaviour
 			Application.Quit();
 		}
 
+		Langauge();
 		SkipCheck();
 		StartAnimation();
 		Production();

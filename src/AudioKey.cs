@@ -1,0 +1,33 @@
+//====================================================
+//[シーン共通]音の種類(AudioKey)
+//概要:AudioManagerで鳴らす音の名前
+//====================================================
+
+public enum AudioKey
+{
+    Bgm_Title,
+    caveWind,
+    Dead,
+    Decision,
+    FallDown,
+    FallStar,
+    Jump,
+    Main,
+    Mask,
+    Move,
+    OBJECT_button,
+    OBJECT_stone,
+    Oldman,
+    Opning,
+    Opning_Boom,
+    Ouch,
+    Pause,
+    Se_Door,
+    Se_Home_Die,
+    Se_Pull_Reset,
+    SelectMove,
+    Shot_Button,
+    Stage,
+    Title,
+    Wind,
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+//====================================================
+//[シーン共通]音の設定(Sound)
+//概要:AudioManagerに並べる音ひとつ分
+//====================================================
+
+[System.Serializable]
+public class Sound
+{
+    /// <summary>
+    /// 文字列で探すときの名前
+    /// </summary>
+    public string name;
+    public AudioKey key;
+    public AudioClip clip;
+    public float volume = 1;
+    public bool loop;
+
+    /// <summary>
+    /// AudioManagerが起きたときに作られる
+    /// </summary>
+    [HideInInspector]
+    public AudioSource source;
+}
