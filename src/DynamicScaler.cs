@@ -11,12 +11,20 @@ public class DynamicScaler : MonoBehaviour
     [SerializeField]
     float returnSpeed = 10f;
 
+    //伸び縮みさせる見た目(未設定なら自分)
+    [SerializeField]
+    Transform target;
+
     Vector3 restScale;
     bool isChanged;
 
     private void Awake()
     {
-        restScale = transform.localScale;
+        if (target == null)
+        {
+            target = transform;
+        }
+        restScale = target.localScale;
     }
 
     void Update()
@@ -26,7 +34,7 @@ public class DynamicScaler : MonoBehaviour
             return;
         }
 
-        Vector3 scale = transform.localScale;
+        Vector3 scale = target.localScale;
         float rate = Mathf.Min(returnSpeed * Time.deltaTime, 1f);
         scale.x += (restScale.x - scale.x) * rate;
         scale.y += (restScale.y - scale.y) * rate;
@@ -35,22 +43,22 @@ public class DynamicScaler : MonoBehaviour
             scale = restScale;
             isChanged = false;
         }
-        transform.localScale = scale;
+        target.localScale = scale;
     }
 
     public void ChangeScaleX(float factor)
     {
-        Vector3 scale = transform.localScale;
+        Vector3 scale = target.localScale;
         scale.x = restScale.x * factor;
-        transform.localScale = scale;
+        target.localScale = scale;
         isChanged = true;
     }
 
     public void ChangeScaleY(float factor)
     {
-        Vector3 scale = transform.localScale;
+        Vector3 scale = target.localScale;
         scale.y = restScale.y * factor;
-        transform.localScale = scale;
+        target.localScale = scale;
         isChanged = true;
     }
 }
