@@ -288,7 +288,6 @@ public class Opening : MonoBehaviour
 		Skip();
 
 		if (!InputManager.instance.Pause()||
-			Input.GetKeyDown(KeyCode.Escape)||
 			isSkip) return;
 
 		// ポーズボタン押された

@@ -40,15 +40,11 @@ public class PauseManager : MonoBehaviour
             return;
         }
 
-        // Each child appends two values: its own world y, then the screen y of buttonps.
+        // Each child appends its own world y: one cursor position per row.
         foreach (Transform i in buttonps.transform)
         {
             Debug.Log(i.name);
             yPositionList.Add(i.transform.position.y);
-
-            Vector2 screenPos = RectTransformUtility.WorldToScreenPoint(Camera.main, buttonps.transform.position);
-
-            yPositionList.Add(screenPos.y);
         }
 
         fadeOut = GameObject.Find("FadeOut");

@@ -177,7 +177,9 @@ public class RuleManager : MonoBehaviour
             player.transform.GetChild(0).GetComponent<EmbeddedReset>().isEmbedded.Value
             )
         {
-            // Both are called; each acts only on its own flag.
+            // Leaving the frame or being embedded fails the stage (ignored once clear is set);
+            // Over and Clear each act only on their own flag.
+            GameOver();
             Over();
             Clear();
         }

@@ -27,10 +27,11 @@ public static class Vector2Ex
 
     /// <summary>
     /// 外積(符号で回りの向きがわかる)
+    /// ProjectCameraは反時計回りのポリゴンで負になる向きを使う(b×a)
     /// </summary>
     public static float Cross(Vector2 a, Vector2 b)
     {
-        return a.x * b.y - a.y * b.x;
+        return a.y * b.x - a.x * b.y;
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's rendering side (UnityEngine.Camera, Screen, Renderer, SpriteRenderer,
 // LineRenderer, Material, Shader, Texture, Texture2D, RenderTexture, ImageConversion, Gizmos, Graphics,
-// ParticleSystem, RectTransformUtility; UnityEngine.Playables; UnityEngine.Rendering). Nothing is
+// ParticleSystem; UnityEngine.Playables; UnityEngine.Rendering). Nothing is
 // drawn: these keep the values set on them. Engine.ScreenText shows what would be seen.
 using System;
 using System.Collections.Generic;
@@ -24,18 +24,6 @@ namespace UnityEngine
     {
         public static int width => 1280;
         public static int height => 720;
-    }
-
-    public static class RectTransformUtility
-    {
-        /// <summary>Pixel position on the 1280x720 screen for an orthographic camera.</summary>
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 p)
-        {
-            if (cam == null) return p;
-            Vector3 c = cam.transform.position; float h = cam.orthographicSize;
-            return new Vector2((p.x - c.x) / (h * cam.aspect) * Screen.width / 2 + Screen.width / 2,
-                               (p.y - c.y) / h * Screen.height / 2 + Screen.height / 2);
-        }
     }
 
     public class Renderer : Behaviour
