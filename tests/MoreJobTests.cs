@@ -54,9 +54,9 @@ public class MoreJobTests
         Game.Play("120", "1 Escape", "1");
         var cursor = Game.Find("Cursor");
         Assert.NotNull(cursor);
-        float y = cursor.transform.localPosition.y;
+        Assert.Equal(90f, cursor.transform.localPosition.y, 1);  // over the first row, "Close"
         Game.Play("1 DownArrow", "1", "1 DownArrow", "1");
-        Assert.NotEqual(y, cursor.transform.localPosition.y);
+        Assert.Equal(-30f, cursor.transform.localPosition.y, 1); // over the third, "Select"
         Game.Play("1 Z");
         Game.Until(() => Game.Scene == "StageSelect", "", 300);
         Assert.Contains("scene 2 StageSelect", Game.Log);
@@ -78,7 +78,7 @@ public class MoreJobTests
     public void SaveAndLoadAtTheNextLaunch()
     {
         Game.Boot("Opening");
-        Game.Play("10", "1 DownArrow", "200", "1 Start");
+        Game.Play("10", "1 DownArrow", "200", "1 Escape");   // Escape (or Start) skips the opening
         Game.Until(() => Game.Scene == "Title", "", 300);
         Game.Play("1");
         Assert.Equal("True", Lines("SaveFlag")[4]);
