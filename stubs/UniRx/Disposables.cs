@@ -2,7 +2,6 @@
 // object is destroyed, through a small hidden behaviour added to the GameObject.
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 namespace UniRx
@@ -13,7 +12,7 @@ namespace UniRx
         {
             var holder = gameObject.GetComponent<DisposeOnDestroy>();
             if (holder == null) holder = gameObject.AddComponent<DisposeOnDestroy>();
-            DisposeOnDestroy.lists.GetOrCreateValue(holder).Add(disposable);
+            holder.list.Add(disposable);
             return disposable;
         }
 
@@ -23,17 +22,16 @@ namespace UniRx
         }
     }
 
-    // The list lives outside the behaviour, so a copy made by Instantiate never shares it.
+    // A private field: Instantiate copies only a script's public and [SerializeField] fields, so a copy
+    // never shares the list.
     class DisposeOnDestroy : MonoBehaviour
     {
-        internal static readonly ConditionalWeakTable<DisposeOnDestroy, List<IDisposable>> lists =
-            new ConditionalWeakTable<DisposeOnDestroy, List<IDisposable>>();
+        internal readonly List<IDisposable> list = new List<IDisposable>();
 
         void OnDestroy()
         {
-            if (!lists.TryGetValue(this, out var list)) return;
-            lists.Remove(this);
             foreach (var d in list) d.Dispose();
+            list.Clear();
         }
     }
 }

@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Vector2, Vector3, Quaternion, Color, Mathf, Rect, Random,
-// AnimationCurve, Keyframe): plain value types with the members the scripts use. Rotation is 2D: a
+// AnimationCurve): plain value types with the members the scripts use. Rotation is 2D: a
 // Quaternion only turns about z.
 using System;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -140,37 +139,21 @@ namespace UnityEngine
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
     }
 
-    public struct Keyframe
-    {
-        public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value, float inTangent = 0, float outTangent = 0)
-        { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
-    }
-
-    /// <summary>Keys sorted by time; Evaluate is cubic Hermite between keys and clamps outside them.</summary>
+    /// <summary>The eased curve between two keys (the only kind the scripts make); clamps outside them.</summary>
     public class AnimationCurve
     {
-        Keyframe[] k = new Keyframe[0];
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-        public Keyframe[] keys { get => (Keyframe[])k.Clone(); set => k = value.OrderBy(f => f.time).ToArray(); }
-        public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) =>
-            new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
-        public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
-        {
-            float s = t1 == t0 ? 0 : (v1 - v0) / (t1 - t0);
-            return new AnimationCurve(new Keyframe(t0, v0, s, s), new Keyframe(t1, v1, s, s));
-        }
+        float t0, v0, t1, v1;
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
+            timeStart <= timeEnd
+                ? new AnimationCurve { t0 = timeStart, v0 = valueStart, t1 = timeEnd, v1 = valueEnd }
+                : new AnimationCurve { t0 = timeEnd, v0 = valueEnd, t1 = timeStart, v1 = valueStart };
         public float Evaluate(float t)
         {
-            if (k.Length == 0) return 0;
-            if (t <= k[0].time) return k[0].value;
-            if (t >= k[k.Length - 1].time) return k[k.Length - 1].value;
-            int i = 1; while (k[i].time < t) i++;
-            Keyframe a = k[i - 1], b = k[i];
-            float d = b.time - a.time, s = (t - a.time) / d, s2 = s * s, s3 = s2 * s;
-            return (2 * s3 - 3 * s2 + 1) * a.value + (s3 - 2 * s2 + s) * d * a.outTangent
-                 + (-2 * s3 + 3 * s2) * b.value + (s3 - s2) * d * b.inTangent;
+            if (t <= t0) return v0;
+            if (t >= t1) return v1;
+            float s = (t - t0) / (t1 - t0);
+            return v0 + (v1 - v0) * s * s * (3 - 2 * s);
         }
-        internal AnimationCurve Clone() => new AnimationCurve(k);
+        internal AnimationCurve Clone() => (AnimationCurve)MemberwiseClone();
     }
 }

@@ -100,7 +100,6 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the named method (any access, no parameter or one) on each MonoBehaviour here.</summary>
-        public void SendMessage(string methodName, object value = null) => SendToScripts(methodName, value);
         internal void SendToScripts(string message, object arg)
         {
             foreach (var c in comps.ToArray()) if (c is MonoBehaviour m && !c.destroyed) Engine.Send(m, message, arg);
@@ -128,7 +127,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null) => go.SendToScripts(methodName, value);
         /// <summary>Called on each copy after Instantiate has copied the fields (stand-ins reset runtime state here).</summary>
         internal virtual void OnCopied() { }
     }
@@ -161,7 +159,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Error.WriteLine(message);
-        public static void LogWarning(object message) => Console.Error.WriteLine("warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("error: " + message);
     }
 

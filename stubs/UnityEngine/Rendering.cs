@@ -186,22 +186,12 @@ namespace UnityEngine.Playables
 {
     public interface IPlayable { }
 
-    /// <summary>Holds its local time and the previous one (there is no graph).</summary>
-    public struct Playable : IPlayable
-    {
-        internal class Times { public double time, previous; }
-        internal Times t;
-        public static Playable Create() => new Playable { t = new Times() };
-    }
+    /// <summary>There is no playable graph: setting a time has nothing to move.</summary>
+    public struct Playable : IPlayable { }
 
     public static class PlayableExtensions
     {
-        public static void SetTime<U>(this U playable, double value) where U : struct, IPlayable
-        {
-            if (playable is Playable p && p.t != null) { p.t.previous = p.t.time; p.t.time = value; }
-        }
-        public static double GetTime<U>(this U playable) where U : struct, IPlayable => playable is Playable p && p.t != null ? p.t.time : 0;
-        public static double GetPreviousTime<U>(this U playable) where U : struct, IPlayable => playable is Playable p && p.t != null ? p.t.previous : 0;
+        public static void SetTime<U>(this U playable, double value) where U : struct, IPlayable { }
     }
 }
 
