@@ -21,7 +21,7 @@ public static class Prefabs
     {
         Effect("Prefab/Door", "Door", 0.5f);
         Effect("Effect/DoorParticle", "DoorParticle", 1f);
-        foreach (var e in new[] { "Dead", "Smoke", "BlockDead", "Reborn", "RebornMini", "RebornFlush", "Drop", "Move" })
+        foreach (var e in new[] { "Dead", "Smoke", "BlockDead", "Reborn", "RebornMini", "RebornFlush", "Drop", "Move", "ShowParticle" })
             Effect("Effect/" + e, e, 0.5f);
         Effect("Effect/Crash", "Crash", 2f);   // the title waits for it to end before the logo stops fading
 

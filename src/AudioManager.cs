@@ -33,8 +33,11 @@ public class AudioManager : MonoBehaviour
         {
             s.source = gameObject.AddComponent<AudioSource>();
             s.source.clip = s.clip;
-            s.source.volume = s.volume;
             s.source.loop = s.loop;
+            if (s.playOnAwake)
+            {
+                s.source.Play();
+            }
         }
     }
 

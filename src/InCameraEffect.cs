@@ -22,10 +22,19 @@ public class InCameraEffect : MonoBehaviour
 
 	private void OnCameraEnter()
 	{
+		sprRender.enabled = true;
+		simpleAnim.Play( simpleAnim.clip.name );
+
+		if ( ShowParticle != null )
+		{
+			Instantiate( ShowParticle, transform.position + ( Vector3 )particleOffset, Quaternion.identity );
+		}
 	}
 
 	void OnCameraExit()
 	{
+		sprRender.enabled = false;
+		simpleAnim.Stop();
 	}
 
 	void Start()

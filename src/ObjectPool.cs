@@ -29,7 +29,6 @@ public class ObjectPool : MonoBehaviour
             list = new List<GameObject>();
             pool.Add(prefab, list);
         }
-        list.RemoveAll(obj => obj == null);
 
         GameObject target = list.Find(obj => !obj.activeSelf);
         if (target == null)

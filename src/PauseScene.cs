@@ -96,6 +96,7 @@ public class PauseScene : MonoBehaviour
         }
 
         Press();
+        Time.timeScale = isPause ? 0 : 1;
 
         if (!isPause)
         {
@@ -246,9 +247,8 @@ public class PauseScene : MonoBehaviour
                 number = 1;
             }
 
-            // && binds tighter than ||, so on the last normal stage every Up press puts the cursor
-            // on back (1).
-            if (StageManager.skipRemit <= 0 && number <= 1 || StageManager.Number == StageManager.NormalLast())
+            // With no skip left, or on the last normal stage, the cursor cannot go above back (1).
+            if ((StageManager.skipRemit <= 0 || StageManager.Number == StageManager.NormalLast()) && number <= 1)
             {
                 number = 1;
             }

@@ -23,7 +23,7 @@ public class ScreenGoal : MonoBehaviour
     void Update()
     {
         //ゴールが開いていないときは何もしない
-        if (realGoal == null || !realGoal.IsSwitchOn())
+        if (!realGoal.IsSwitchOn())
         {
             return;
         }

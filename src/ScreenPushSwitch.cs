@@ -22,11 +22,6 @@ public class ScreenPushSwitch : MonoBehaviour
 
     void Update()
     {
-        if (realSwith == null)
-        {
-            return;
-        }
-
         //本物と同じ判定の箱を、コピーの大きさに合わせて
         Vector3 scale = transform.localScale;
         Vector2 offset = new Vector2(realSwith.offset.x * scale.x, realSwith.offset.y * scale.y);

@@ -43,6 +43,11 @@ public class ShakeCamera : MonoBehaviour
     public void Shake(float power)
     {
         this.power = power;
+        if (power <= 0)
+        {
+            //止めたら目標に戻す
+            transform.position = targetPos;
+        }
     }
 
     public void SetTargetPos(Vector3 position)

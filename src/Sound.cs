@@ -14,8 +14,12 @@ public class Sound
     public string name;
     public AudioKey key;
     public AudioClip clip;
-    public float volume = 1;
     public bool loop;
+
+    /// <summary>
+    /// AudioManagerが起きたときに鳴らし始める
+    /// </summary>
+    public bool playOnAwake;
 
     /// <summary>
     /// AudioManagerが起きたときに作られる

@@ -17,7 +17,11 @@ public class JobTests
     {
         Game.Boot("Opening");
         Game.Play("10", "1 UpArrow", "150", "120 RightArrow");   // Japanese; to the mark, then into the mask's reach
-        Game.Until(() => Game.Scene == "Title", "", 1200);      // the mask, the fall, the spiral drop
+        var mask = Game.Find("Mask").GetComponent<MaskAnimation>();
+        Game.Until(() => mask.nextProduction, "", 1200);        // the mask, the fall, the wipe out
+        Game.Play("1");
+        Assert.Equal(Vector2.zero, (Vector2)T("Main Camera").position);   // the quake stopped: the camera is back
+        Game.Until(() => Game.Scene == "Title", "", 1200);      // the spiral drop
         Assert.False(LanguageManager.Get());                    // up = Japanese (Awake had set English)
         Assert.Equal(new[] { "scene 0 Opening", "scene 1 Title" }, Game.Log);
     }

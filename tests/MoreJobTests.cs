@@ -26,7 +26,7 @@ public class MoreJobTests
         Assert.Equal(new[] { "True", "False", "False", "False" }, Lines("SaveClear"));
     }
 
-    // 11: Escape pauses (the hero stops under held input), up moves the cursor to skip, the decision key uses one
+    // 11: Escape pauses (the hero stops under held input, time stands still), up moves the cursor to skip, the decision key uses one
     // skip: the next stage opens and loads, and 9 skips are left in SaveFlag.
     [Fact]
     public void PauseStopsTheHeroAndSkipUsesOneSkip()
@@ -36,6 +36,7 @@ public class MoreJobTests
         float x = Game.Hero.transform.position.x;
         Game.Play("60 RightArrow");
         Assert.Equal(x, Game.Hero.transform.position.x);
+        Assert.Equal(0, Time.timeScale);                        // time stands still
         Assert.True(Game.Find("Canvas").activeSelf);
         Game.Play("1 UpArrow", "1", "1 Z");
         Game.Until(() => Game.Scene == "Stage2", "", 600);
@@ -95,13 +96,16 @@ public class MoreJobTests
         Assert.True(LanguageManager.Get());
     }
 
-    // 14: the hero walks right through the credits (the first group shows), the end trigger draws him to the
-    // last point and the scene before (build index 6, the Extra stage) loads.
+    // 14: main gives way to caveWind; the hero walks right through the credits (the first group shows), the end
+    // trigger draws him to the last point and the scene before (build index 6, the Extra stage) loads.
     [Fact]
     public void CreditsEndLoadsTheSceneBefore()
     {
         Game.Boot("Credit");
-        Game.Play("120", "300 RightArrow");
+        Game.Play("1");
+        Assert.True(AudioManager.instance.IsPlaying(AudioKey.Main));    // main plays until the credits fade it out
+        Game.Play("119", "300 RightArrow");
+        Assert.True(AudioManager.instance.IsPlaying(AudioKey.caveWind));
         Assert.True(Game.Hero.transform.position.x > 400);
         Assert.True(Game.Find("Planning").transform.GetChild(0).GetComponent<Text>().color.a > 0.9f);
         Game.Until(() => Game.Scene == "Extra1", "RightArrow", 1200);

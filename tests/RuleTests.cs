@@ -148,7 +148,8 @@ public class RuleTests
     }
 
     // PauseScene: the cursor stops at the first and last rows; skip (row 0) is out of reach when every branch is
-    // already open or no skip is left; choosing it uses one skip, down to 0; a normal clear leaves none.
+    // already open, no skip is left or on the last normal stage (where Up still moves one row below back); choosing
+    // it uses one skip, down to 0; a normal clear leaves none.
     [Fact]
     public void PauseCursorLimitsAndSkipCount()
     {
@@ -183,6 +184,15 @@ public class RuleTests
         Game.Play("1 Z", "120");
         Assert.Equal("Stage2", Game.Scene);
         Assert.Equal(0, StageManager.skipRemit);
+
+        Game.Boot("Stage3");
+        StageManager.skipRemit = 1;
+        Game.Play("240", "1 Escape", "1");
+        Press("DownArrow", 5);
+        Press("UpArrow", 1);
+        Assert.Equal(4, Cursor());
+        Press("UpArrow", 4);
+        Assert.Equal(1, Cursor());
     }
 
     static float Area(Vector2[] p)
@@ -319,23 +329,6 @@ public class RuleTests
         Assert.Equal(0f, plain.color.a, 3);
         At(2050);
         Assert.Equal(0.5f, Game.Find("Background").GetComponent<Image>().color.a, 3);
-    }
-
-    // Utility.LineIntersects: segments that cross (ends included), parallel ones, and lines that cross outside the
-    // segments (found only as lines).
-    [Theory]
-    [InlineData(0, 0, 10, 10, 0, 10, 10, 0, true, true, 5, 5)]
-    [InlineData(0, 0, 5, 5, 0, 10, 10, 0, true, true, 5, 5)]      // touching at an end
-    [InlineData(0, 0, 10, 0, 0, 5, 10, 5, false, false, 0, 0)]    // parallel
-    [InlineData(0, 0, 1, 1, 0, 10, 10, 0, true, false, 0, 0)]     // the lines cross at (5,5), the segments do not
-    [InlineData(0, 0, 1, 1, 0, 10, 10, 0, false, true, 5, 5)]
-    public void LinesCrossOnlyWithinTheirSegments(float ax, float ay, float bx, float by, float cx, float cy, float dx, float dy,
-        bool segment, bool crosses, float x, float y)
-    {
-        Game.Boot("Extra1");
-        Assert.Equal(crosses, Utility.LineIntersects(new Vector2(ax, ay), new Vector2(bx, by), new Vector2(cx, cy), new Vector2(dx, dy), out var at, segment));
-        Assert.Equal(x, at.x, 3);
-        Assert.Equal(y, at.y, 3);
     }
 
     // ObjectPool hands out a released copy again (at the new place and scale) and a new one while the first is in

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public class AnimationClip : Object
     {
-        public float frameRate = 60, length;
+        public float frameRate = 60;
     }
 
     // Stand-in for a .controller asset, built by the example.
@@ -24,7 +24,7 @@ namespace UnityEngine
 
         // The first state of a layer is its start.
         public void AddState(int layer, string name, float length, bool loop, params string[] spriteFrames) =>
-            L(layer).states.Add(new State { name = name, length = length, loop = loop, frames = spriteFrames ?? new string[0], clip = new AnimationClip { name = name, length = length } });
+            L(layer).states.Add(new State { name = name, length = length, loop = loop, frames = spriteFrames ?? new string[0], clip = new AnimationClip { name = name } });
 
         // from == null: from any state (other than 'to').
         public void AddTransition(int layer, string from, string to, string boolParameter, bool value) =>
@@ -79,7 +79,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             var l = Current(layerIndex);
-            return l == null ? default : new AnimatorStateInfo(l.state.name, Norm(l), l.state.length);
+            return l == null ? default : new AnimatorStateInfo(l.state.name, Norm(l));
         }
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
@@ -130,9 +130,8 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         readonly string name;
-        internal AnimatorStateInfo(string name, float normalizedTime, float length) { this.name = name; this.normalizedTime = normalizedTime; this.length = length; }
+        internal AnimatorStateInfo(string name, float normalizedTime) { this.name = name; this.normalizedTime = normalizedTime; }
         public float normalizedTime { get; }
-        public float length { get; }
         public bool IsName(string name) => name == this.name;
     }
 

@@ -67,13 +67,12 @@ namespace UnityEngine
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public Material() { }
-        public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
+        public Material(Shader shader) { name = shader?.name ?? ""; }
         public Material(Material source)
         {
-            shader = source.shader; name = source.name;
+            name = source.name;
             colors = new Dictionary<string, Color>(source.colors); floats = new Dictionary<string, float>(source.floats);
         }
-        public Shader shader { get; set; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
         public void SetColor(string name, Color value) => colors[name] = value;
@@ -110,7 +109,7 @@ namespace UnityEngine
         public static RenderTexture active { get; set; }
     }
 
-    public enum TextureFormat { ARGB32 = 5, RGBA32 = 4 }
+    public enum TextureFormat { ARGB32 = 5 }
 
     /// <summary>Keeps RGBA pixels, blank (all zero); nothing is rendered into them.</summary>
     public class Texture2D : Texture
@@ -174,11 +173,8 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public uint randomSeed { get; set; }
-        /// <summary>Particles emitted so far, and the time of the last Simulate.</summary>
-        public int emitted { get; private set; }
-        public float time { get; private set; }
-        public void Emit(int count) => emitted += count;
-        public void Simulate(float t, bool withChildren, bool restart) => time = restart ? t : time + t;
+        public void Emit(int count) { }
+        public void Simulate(float t, bool withChildren, bool restart) { }
     }
 }
 
