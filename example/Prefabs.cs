@@ -68,7 +68,7 @@ public static class Prefabs
         g.layer = tag == "OneWayWall" ? OneWayWallLayer : ProjectedLayer;
         Show(g, tag + "Copy");
         g.AddComponent<PolygonCollider2D>().isTrigger = tag == "Switch" || tag == "Goal";
-        if (tag == "Switch") g.AddComponent<ScreenPushSwitch>();   // before OneFrameDestroy, which switches the copy off
+        if (tag == "Switch") g.AddComponent<ScreenPushSwitch>();
         if (tag == "Goal") g.AddComponent<ScreenGoal>();
         if (tag == "Player") g.AddComponent<Rigidbody2D>().gravityScale = 0;
         g.AddComponent<OneFrameDestroy>();

@@ -29,7 +29,7 @@ public static partial class Scenes
     }
 
     // A ladder up to a one-way floor over a wall (press down to drop through it), a spring under a one-way ledge
-    // (the bounce passes up through it), a lift up to the goal.
+    // (the bounce passes up through it), a lift up to the goal, with a ladder hanging at its left side up to its top.
     public static void Stage2()
     {
         StageBase(-560, -160);
@@ -45,11 +45,12 @@ public static partial class Scenes
         spring.AddComponent<SpringScript>();
         OneWay(-20, -80, 280);
         var lift = Lift(260, -80, 120, 320, 40);
-        var ladders = Go("Ladders", 40, -100, lift.transform.Find("Box").gameObject, "Ladders");
+        var ladders = Go("Ladders", -34, -60, lift.transform.Find("Box").gameObject, "Ladders");
         var rungs = ladders.AddComponent<BoxCollider2D>();
         rungs.isTrigger = true;
         rungs.offset = new Vector2(20, 0);
         rungs.size = new Vector2(30, 120);
+        Show(ladders, "Ladders").size = rungs.size;
         ladders.AddComponent<LiftMove>();
         Add(ladders, "LiftLadders");
         Floor(380, 60, 260, 260);
@@ -61,7 +62,8 @@ public static partial class Scenes
         gear.transform.GetChild(0).gameObject.AddComponent<RotationReset>();
     }
 
-    // A block and a ball to put on the switch that opens the goal and raises the lift over the needle pit.
+    // A block and a ball to put on the switch that opens the goal and raises the lift over the needle pit; behind
+    // the hero, a ledge just above his head with a block at its edge, to pull down onto the floor or onto himself.
     public static void Stage3()
     {
         StageBase(-560, -160);
@@ -72,13 +74,16 @@ public static partial class Scenes
         Lift(260, -300, 120, 320, -220, sw);
         Block(-250, -184);
         Ball(-420, -184);
+        Floor(-640, -143, 40, 57);
+        Block(-616, -127);
         GoalDoor(560, -160, sw);
         Hint("uiHold");
         Tutorial("tutorialhold");
     }
 
-    // The camera stage: a floor and a switch high up, seen by the virtual camera and copied onto the Screen
-    // in the gap; the copied floor bridges the gap and the copied switch opens the goal.
+    // The camera stage: a floor with a switch and the goal beside it high up, seen by the virtual camera and copied
+    // onto the Screen in the gap; the hero lands on the copied floor (the camera moved down raises it), the copied
+    // switch opens the goal, and the copied goal takes him in.
     public static void Extra1()
     {
         var player = StageBase(-560, -160);
@@ -90,15 +95,15 @@ public static partial class Scenes
         piece.AddComponent<PolygonCollider2D>().points = Rect(-80, -10, 80, 10);
         piece.AddComponent<ProjectedObject>();
         Show(piece, "Floor").size = new Vector2(160, 20);
-        var sw = Switch(40, 260);
-        var remake = Go("ReMake", 40, 264, tag: "Switch");
+        var sw = Switch(-30, 260);
+        var remake = Go("ReMake", -30, 264, tag: "Switch");
         var area = remake.AddComponent<PolygonCollider2D>();
         area.isTrigger = true;
         area.points = Rect(-25, -6, 25, 10);
         remake.AddComponent<ReMake>();
-        GoalDoor(560, -160, sw);
+        GoalDoor(10, 300, sw);
         Go("ObjectPool").AddComponent<ObjectPool>();
-        var cam = Go("VirtualCamera", -300, 250, tag: "Camera");
+        var cam = Go("VirtualCamera", -300, 300, tag: "Camera");
         cam.AddComponent<Camera>().orthographicSize = 90;
         cam.AddComponent<BoxCollider2D>().size = new Vector2(180, 180);
         cam.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
@@ -149,7 +154,13 @@ public static partial class Scenes
 
     static void OneWay(float left, float top, float w) => Floor(left, top, w, 10, "OneWayWall", OneWayWallLayer);
 
-    static void Needle(float left, float top, float w) => Floor(left, top, w, 20, "Needle");
+    // Solid needles, with a trigger over their points that the Embedded trigger of a block or ball resting on them meets.
+    static void Needle(float left, float top, float w)
+    {
+        var points = Go("Points", 0, 14, Floor(left, top, w, 20, "Needle"), "Needle").AddComponent<BoxCollider2D>();
+        points.isTrigger = true;
+        points.size = new Vector2(w, 8);
+    }
 
     // The hero climbs at the ladder's x + 20, so the rungs' collider is offset by 20.
     static void Ladder(float x, float bottom, float top)

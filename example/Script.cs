@@ -6,6 +6,7 @@
 //   call <object> <Component>.<Method>   run that method as an inspector button or context menu would
 //                         (Application.isPlaying is false during the call); <object> may be a path "a/b"
 //   edit <frames>         run only the [ExecuteInEditMode] updates, as the editor does outside play mode
+//   pad                   connect a gamepad (Input.GetJoystickNames lists it from then on)
 //   # ...                 a comment
 // It stops early when the game quits (Application.Quit).
 using System;
@@ -38,6 +39,9 @@ public static class Script
                 return;
             case "edit":
                 for (int i = 0, n = w.Length > 1 ? int.Parse(w[1]) : 1; i < n; i++) Engine.EditFrame();
+                return;
+            case "pad":
+                Input.SetJoystickNames("Pad");
                 return;
             case "call":
                 if (w.Length < 3) throw new FormatException("call <object> <Component>.<Method>");

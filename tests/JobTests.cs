@@ -104,11 +104,18 @@ public class JobTests
         Assert.Equal(-20f, h.position.y, 1);                    // standing on it (top -60)
     }
 
+    // Stage3: back to the ledge behind the start, hold its block and pull it off.
+    static readonly string[] FromLedge = { "40 LeftArrow", "5", "2 C", "40 RightArrow C" };
+
     [Fact]
     public void Job6_HoldPushAndPullABlock()
     {
         Game.Boot("Stage3");
-        Game.Play(ToBlock);
+        Game.Play("240");
+        Game.Play(FromLedge);
+        Game.Until(() => Game.Find("Smoke(Clone)") != null, "", 60);   // it lands on the floor
+        Assert.True((float)Game.Field(T("Main Camera").GetComponent<ShakeCamera>(), "power") > 0);   // and shakes
+        Game.Play(ToBlock.Skip(1).ToArray());                   // over the ball to the other block
         var block = T("Block");
         float x0 = block.position.x;
         Game.Play("30 RightArrow");
@@ -145,36 +152,51 @@ public class JobTests
     }
 
     [Fact]
-    public void Job8_CameraCopiesTheFloorAndSwitchOntoTheScreen()
+    public void Job8_CameraCopiesOntoTheScreenWhereTheCopiesWork()
     {
         Game.Boot("Extra1");
-        Game.Play("240", "60 X RightArrow");                    // hold the camera key, move the stick
+        Game.Play("240");
+        var effect = T("Switch").Find("InCameraEffect").GetComponent<SpriteRenderer>();
+        Assert.False(effect.enabled);                           // the switch is out of the camera's view
+        Game.Play("60 X RightArrow");                           // hold the camera key, move the stick
         Assert.Equal(-560f, Game.Hero.transform.position.x, 1); // the hero stopped
         Assert.InRange(T("VirtualCamera").position.x, -5f, 5f); // the camera moved 300
-        var copies = T("ObjectPool").Cast<Transform>().Where(c => c.gameObject.activeSelf).ToList();
-        Assert.Contains(copies, c => c.name.StartsWith("FloorScreenObject") && Mathf.Abs(c.position.y + 230) < 1);
-        Assert.Contains(copies, c => c.name.StartsWith("SwitchScreenObject") && Mathf.Abs(c.position.y + 220) < 1);
-        Game.Play("110 RightArrow", "1 RightArrow Z", "70 RightArrow");   // onto the copied floor in the gap
-        Assert.Equal(-180f, Game.Hero.transform.position.y, 1); // the copy is solid
+        var copies = T("ObjectPool").Cast<Transform>().Where(c => c.gameObject.activeSelf).Select(c => c.name).ToList();
+        foreach (var tag in new[] { "Floor", "Switch", "Goal" }) Assert.Contains(tag + "ScreenObject(Clone)", copies);
+        Assert.True(effect.enabled);                            // wholly in view: the effect shows on the copy
+        Assert.NotNull(Game.Find("ShowParticle(Clone)"));
+        Game.Play("110 RightArrow", "1 RightArrow Z", "45 RightArrow", "30");   // onto the copied floor and switch
+        Assert.Equal(-230f, Game.Hero.transform.position.y, 1); // the copy is solid
         Assert.True(Game.Get<PushSwitch>("Switch").switchOn);   // the copied switch works the real one
-        Game.Until(GoalOpen, "", 60);
+        var carry = Game.Hero.transform.Find("check").GetComponent<ScreenObjectMove>();
+        Game.Play("4 X DownArrow");                             // the camera down: the copies rise
+        Assert.True(carry.IsCarry());
+        Game.Play("4 X DownArrow", "20");
+        Assert.Equal(-190f, Game.Hero.transform.position.y, 1); // carried up with the copied floor
+        Game.Play("30 RightArrow");                             // into the copied goal
+        Assert.True(Game.Get<Goal>("Goal").screenGoalOn);
+        Game.Until(() => Game.Scene != "Extra1", "", 300);
     }
 
     [Theory]
     [InlineData("Stage3", "needle")]
+    [InlineData("Stage3", "block")]
     [InlineData("Stage1", "frame")]
     public void Job9_DeathReloadsTheStage(string scene, string how)
     {
         Game.Boot(scene);
         Game.Play("240");
+        var hero = Game.Hero;
         if (how == "needle")                                    // over the ball and block, past the pit's edge
         {
             Game.Play(ToBlock.Skip(1).ToArray());
             Game.Play("10 LeftArrow", "1 RightArrow Z");
             Game.Until(() => Game.Hero.transform.position.x > 240, "RightArrow", 300);
         }
-        var hero = Game.Hero;                                   // then down onto the needles, or left off the edge
-        Game.Until(() => !hero.activeSelf || Game.Log.Count > 1, how == "needle" ? "" : "LeftArrow", 300);
+        if (how == "block")                                     // the block pulled off the ledge, then under it
+            Game.Play(FromLedge.Concat(new[] { "9 LeftArrow" }).ToArray());
+        // then down onto the needles, or left off the edge
+        Game.Until(() => !hero.activeSelf || Game.Log.Count > 1, how == "frame" ? "LeftArrow" : "", 300);
         Game.Until(() => Game.Log.Count > 1, "", 300);
         Assert.Equal(2, Game.Log.Count(l => l == Game.Log[0]));
         Assert.Equal(new Vector3(-560, -160), Game.Hero.transform.position);

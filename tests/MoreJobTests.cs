@@ -122,7 +122,7 @@ public class MoreJobTests
     public void QuitKeys(bool pad, string keys, bool quits)
     {
         Game.Boot("Stage1");
-        if (pad) Input.SetJoystickNames("Pad");
+        if (pad) Game.Play("pad");
         Game.Play("60", "1 " + keys, "1");
         Assert.Equal(quits, Engine.quit);
     }

@@ -256,13 +256,14 @@ public class RuleTests
         Assert.Single(embedded);
         Game.Play("120");       // reset and reborn
         block.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-        Put(300, -345);         // on the needles
+        Put(230, -324);         // resting on the needles
         Game.Play("1");
         Assert.Equal(2, embedded.Count);
     }
 
     // Stage2's ladder and one-way floor: at the foot of the ladder down neither climbs nor drops through the solid
-    // floor, up climbs, jump lets go of it; climbed up through the one-way floor, down there drops through it.
+    // floor, up climbs, jump lets go of it; climbed up through the one-way floor, down there drops through it. The
+    // ladder at the lift's side carries the hero who holds on to it, and he climbs to its top without dying.
     [Fact]
     public void LadderAndOneWayFloorTransitions()
     {
@@ -288,6 +289,17 @@ public class RuleTests
         Assert.Equal(-20f, hero.position.y, 1);
         Game.Play("1 DownArrow", "60");
         Assert.Equal(-160f, hero.position.y, 1);
+        Game.Play("128 RightArrow");                        // along the floor, under the one-way ledge
+        var lift = Game.Find("Box").transform;
+        Game.Until(() => lift.position.y < -20, "", 600);   // coming down: the ladder reaches the floor
+        Game.Play("1 UpArrow", "15 UpArrow");
+        Assert.True(ladder.isClimbLadder);
+        y = hero.position.y;
+        Game.Play("10");                                    // holding on: carried down with the lift
+        Assert.True(hero.position.y < y - 10, "carried down: " + hero.position.y);
+        Game.Play("40 UpArrow", "60");
+        Assert.True(Game.Hero.activeSelf);
+        Assert.Single(Game.Log);
     }
 
     // CreditManager: each credit group fades in between its first two marks and out from its third to the next

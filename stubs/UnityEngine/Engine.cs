@@ -5,6 +5,8 @@
 // Tick, the frame's destroys, then a pending scene load. Only behaviours awake, active and enabled
 // when the frame begins take part in it. Awake is held back while a scene is built, then runs in
 // creation order; otherwise AddComponent/Instantiate/SetActive run it at once (if active).
+// Engine.ExecutionOrder(type, order) stands for the project's Script Execution Order: each frame's Start, FixedUpdate
+// and Update run the lower orders first (default 0), then creation order.
 // A GameObject given to RegisterAsset (under any path) is a prefab: outside every scene, never
 // updated or found, kept across loads; make prefabs inside a scene's build so that they never awake.
 using System;
@@ -23,6 +25,7 @@ namespace UnityEngine
         internal static readonly List<Component> comps = new List<Component>();
         internal static readonly List<Object> doomed = new List<Object>();
         static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
+        static readonly Dictionary<Type, int> order = new Dictionary<Type, int>();
         internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         static bool building;
         static int pendingLoad = -1;
@@ -33,13 +36,14 @@ namespace UnityEngine
         public static bool quit { get; internal set; }
 
         public static void AddScene(string name, Action build) => scenes.Add((name, build));
+        public static void ExecutionOrder(Type script, int executionOrder) => order[script] = executionOrder;
         internal static int SceneCount => scenes.Count;
         internal static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
 
         public static void Reset()
         {
             foreach (var g in objects) { g.destroyed = true; foreach (var c in g.comps) c.destroyed = true; }
-            objects.Clear(); comps.Clear(); doomed.Clear(); seen.Clear(); scenes.Clear(); assets.Clear(); Resources.cache.Clear();
+            objects.Clear(); comps.Clear(); doomed.Clear(); seen.Clear(); scenes.Clear(); order.Clear(); assets.Clear(); Resources.cache.Clear();
             building = quit = false; pendingLoad = -1; active = new Scene(-1, "");
             Tick = null;
             Input.Reset();
@@ -78,7 +82,8 @@ namespace UnityEngine
         {
             float dt = Time.deltaTime = Time.timeScale / 60f;
             Time.time += dt;
-            var list = comps.OfType<MonoBehaviour>().Where(b => b.awoken && b.isActiveAndEnabled).ToArray();
+            var list = comps.OfType<MonoBehaviour>().Where(b => b.awoken && b.isActiveAndEnabled)
+                .OrderBy(b => order.TryGetValue(b.GetType(), out int o) ? o : 0).ToArray();
             foreach (var b in list) if (!b.started && b.isActiveAndEnabled) { b.started = true; Send(b, "Start", null); }
             if (dt > 0)
             {
