@@ -81,9 +81,10 @@ public static partial class Scenes
         Tutorial("tutorialhold");
     }
 
-    // The camera stage: a floor with a switch and the goal beside it high up, seen by the virtual camera and copied
-    // onto the Screen in the gap; the hero lands on the copied floor (the camera moved down raises it), the copied
-    // switch opens the goal, and the copied goal takes him in.
+    // The camera stage: over the right floor, lower than the hero's height and out of his reach, a floor piece with
+    // a switch and the goal on it, seen by the virtual camera and copied onto the Screen in the gap; the hero lands
+    // on the copied floor (the camera moved down raises it), the copied switch opens the goal, and the copied goal
+    // takes him in. From the copied floor he can also cross to the right floor, up to the piece, near the real goal.
     public static void Extra1()
     {
         var player = StageBase(-560, -160);
@@ -91,19 +92,19 @@ public static partial class Scenes
         Floor(-640, -200, 480, 160);
         Floor(160, -200, 480, 160);
         Show(Go("Screen", 0, -230, tag: "Screen"), "Screen");
-        var piece = Go("Floor", 0, 250, GameObject.Find("Grid"), "Floor", ProjectedLayer);
+        var piece = Go("Floor", 400, -140, GameObject.Find("Grid"), "Floor", ProjectedLayer);
         piece.AddComponent<PolygonCollider2D>().points = Rect(-80, -10, 80, 10);
         piece.AddComponent<ProjectedObject>();
         Show(piece, "Floor").size = new Vector2(160, 20);
-        var sw = Switch(-30, 260);
-        var remake = Go("ReMake", -30, 264, tag: "Switch");
+        var sw = Switch(440, -130);
+        var remake = Go("ReMake", 440, -126, tag: "Switch");
         var area = remake.AddComponent<PolygonCollider2D>();
         area.isTrigger = true;
         area.points = Rect(-25, -6, 25, 10);
         remake.AddComponent<ReMake>();
-        GoalDoor(10, 300, sw);
+        GoalDoor(342, -90, sw);
         Go("ObjectPool").AddComponent<ObjectPool>();
-        var cam = Go("VirtualCamera", -300, 300, tag: "Camera");
+        var cam = Go("VirtualCamera", -300, -140, tag: "Camera");
         cam.AddComponent<Camera>().orthographicSize = 90;
         cam.AddComponent<BoxCollider2D>().size = new Vector2(180, 180);
         cam.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;

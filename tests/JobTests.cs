@@ -158,22 +158,33 @@ public class JobTests
         Game.Play("240");
         var effect = T("Switch").Find("InCameraEffect").GetComponent<SpriteRenderer>();
         Assert.False(effect.enabled);                           // the switch is out of the camera's view
-        Game.Play("60 X RightArrow");                           // hold the camera key, move the stick
+        Game.Play("140 X RightArrow");                          // hold the camera key, move the stick
         Assert.Equal(-560f, Game.Hero.transform.position.x, 1); // the hero stopped
-        Assert.InRange(T("VirtualCamera").position.x, -5f, 5f); // the camera moved 300
+        Assert.InRange(T("VirtualCamera").position.x, 395f, 405f); // the camera moved 700
         var copies = T("ObjectPool").Cast<Transform>().Where(c => c.gameObject.activeSelf).Select(c => c.name).ToList();
         foreach (var tag in new[] { "Floor", "Switch", "Goal" }) Assert.Contains(tag + "ScreenObject(Clone)", copies);
         Assert.True(effect.enabled);                            // wholly in view: the effect shows on the copy
         Assert.NotNull(Game.Find("ShowParticle(Clone)"));
-        Game.Play("110 RightArrow", "1 RightArrow Z", "45 RightArrow", "30");   // onto the copied floor and switch
-        Assert.Equal(-230f, Game.Hero.transform.position.y, 1); // the copy is solid
+        Game.Play("110 RightArrow", "1 RightArrow Z", "45 RightArrow", "30");   // onto the copied floor
+        Assert.Equal(-180f, Game.Hero.transform.position.y, 1); // the copy is solid
+        Game.Play("1 Z", "10");
+        Assert.True(Game.Hero.transform.position.y > -170);     // a copy that stands still is ground to jump from
+        Game.Play("50", "25 RightArrow", "20");                 // onto the copied switch
         Assert.True(Game.Get<PushSwitch>("Switch").switchOn);   // the copied switch works the real one
+        var hint = Game.Find("Hint").GetComponent<SimpleAnimation>();
+        Assert.True(hint.isPlaying);
         var carry = Game.Hero.transform.Find("check").GetComponent<ScreenObjectMove>();
         Game.Play("4 X DownArrow");                             // the camera down: the copies rise
         Assert.True(carry.IsCarry());
         Game.Play("4 X DownArrow", "20");
-        Assert.Equal(-190f, Game.Hero.transform.position.y, 1); // carried up with the copied floor
-        Game.Play("30 RightArrow");                             // into the copied goal
+        Assert.Equal(-140f, Game.Hero.transform.position.y, 1); // carried up with the copied floor
+        Game.Play("8 RightArrow", "1 RightArrow Z", "70 RightArrow", "30");   // across, up to the piece
+        Assert.Equal(new Vector3(306, -160), Game.Hero.transform.position);
+        Assert.False(hint.isPlaying);                           // within 80 of the real goal
+        Assert.Null(Game.Find("Tutorial"));                     // finished within 130, and gone
+        Assert.False(Game.Get<Goal>("Goal").screenGoalOn);
+        Game.Play("40 LeftArrow", "1 LeftArrow Z", "40 LeftArrow", "20", "8 X UpArrow", "20");   // back, camera up
+        Game.Play("30 LeftArrow");                              // into the copied goal, wholly in view again
         Assert.True(Game.Get<Goal>("Goal").screenGoalOn);
         Game.Until(() => Game.Scene != "Extra1", "", 300);
     }
