@@ -101,11 +101,11 @@ public class CarryObject : MonoBehaviour
 		if ( hit != null )
 		{
 			hitName.Value = hit.tag;
+			exitHitName.Value = string.Empty;
 		}
 		else
 		{
-			// On the next airborne frame exitHitName becomes empty again, so each later leave
-			// emits a fresh value.
+			// exitHitName is emptied on every contact, so each later leave emits a fresh value.
 			exitHitName.Value = hitName.Value;
 			hitName.Value = string.Empty;
 		}
@@ -181,14 +181,14 @@ public class CarryObject : MonoBehaviour
 			return false;
 		}
 
-		var inFade = inObject.GetComponent<WipeFade>();
-		var outFade = outObject.GetComponent<WipeFade>();
+		var inFade = inObject != null ? inObject.GetComponent<WipeFade>() : null;
+		var outFade = outObject != null ? outObject.GetComponent<WipeFade>() : null;
 		if ( inFade == null && outFade == null )
 		{
 			return false;
 		}
 
-		return inFade.Playing() || outFade.Playing();
+		return ( inFade != null && inFade.Playing() ) || ( outFade != null && outFade.Playing() );
 	}
 
 	private void Dead()

@@ -172,10 +172,12 @@ public class EmbeddedReset : MonoBehaviour
         if (hitCol != null)
         {
             hitName.Value = hitCol.tag;
+            exitHitName.Value = string.Empty;
         }
         else
         {
-            // On losing contact, the last tag becomes the exit name before hitName is cleared.
+            // On losing contact, the last tag becomes the exit name before hitName is cleared. The
+            // exit name is emptied on every contact, so each loss is notified.
             exitHitName.Value = hitName.Value;
             hitName.Value = string.Empty;
         }

@@ -28,8 +28,8 @@ public class FloorCheck : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // localRotation.z is a quaternion component, not degrees.
-        var parentRot = this.transform.parent.transform.localRotation.z;
+        // The negated angle of the parent cancels its turn, so the check stays level.
+        var parentRot = this.transform.parent.transform.localEulerAngles.z;
 
         this.transform.SetAngleZ(-parentRot);
 

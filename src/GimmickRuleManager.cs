@@ -89,11 +89,10 @@ public class GimmickRuleManager : MonoBehaviour
             // check below reads it directly.
             EmbeddedReset embeddedReset = list[i].GetComponentInChildren<EmbeddedReset>();
 
-            // A held object is never reset, and this return also ends the check for the rest of
-            // this list for this frame.
+            // A held object is never reset; the rest of the list is still checked.
             if (embeddedReset.State == GimmickState.holding)
             {
-                return;
+                continue;
             }
 
             //もし、ステージ左上より低く、左に、ステージ右下より　高く、右にいたら、リセットする

@@ -133,6 +133,7 @@ public class JumpScript : MonoBehaviour
         if (col != null)
         {
             hitName.Value = col.tag;
+            exitHitName.Value = string.Empty;
         }
         else
         {

@@ -306,7 +306,7 @@ class ParentLine: MonoBehaviour
         // snapped to its neighbours.
         OnSet();
         SceneAdd();
-        scenes.Distinct<GameObject>();
+        scenes = scenes.Distinct<GameObject>().ToList();
         PositionSet();//inspectorで値を更新した時の表示系を作る
     }
     //-------------------------------------------------

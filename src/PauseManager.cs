@@ -26,6 +26,9 @@ public class PauseManager : MonoBehaviour
             allChildren.Add(i);
         }
 
+        // Found before the early returns below, since Update reads it every frame.
+        fadeOut = GameObject.Find("FadeOut");
+
         // Without pauseButtons there are no cursor positions to collect.
         if (pauseButtons == null)
         {
@@ -46,8 +49,6 @@ public class PauseManager : MonoBehaviour
             Debug.Log(i.name);
             yPositionList.Add(i.transform.position.y);
         }
-
-        fadeOut = GameObject.Find("FadeOut");
 
         FlagInit();
     }

@@ -130,7 +130,7 @@ public class PauseScene : MonoBehaviour
         {
             numChilds[i].SetActive(isPause);
         }
-        if (startManager.IsAlpha)
+        if (startManager != null && startManager.IsAlpha)
         {
             Color color = sceneName.color;
             color.a = (isPause) ? 1 : 0;

@@ -255,7 +255,11 @@ public class ProjectCamera : MonoBehaviour
         {
             // Corners take indices 0–3 clockwise from top-right. Each frame side takes the index
             // of the corner it starts from, so after sorting a corner precedes the crossings on
-            // the side that follows it.
+            // the side that follows it. A vertex inside the frame lies by the corner left out, so it
+            // takes that corner's index and sorts between the crossings on the sides beside it.
+            int outsideCorner = !contain_TopRight_Point ? 0 : !contain_BottomRight_Point ? 1 : !contain_BottomLeft_Point ? 2 : 3;
+            colliderPoints.ForEach(point => point.index = outsideCorner);
+
             if (contain_TopRight_Point)
             {
                 colliderPoints.Add(new ColliderPoint(0, topRight, projectedObject.transform, 0));

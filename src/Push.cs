@@ -189,7 +189,11 @@ public class Push : MonoBehaviour
                 return;
             }
             transform.parent.GetComponent<PlayerControl>().moveSpeed = speed;
-            SetRigid(mass, grav, new Vector2(0, col.GetComponent<Rigidbody2D>().velocity.y), 0);
+            // Only the body last grabbed has its stored mass and gravity to get back.
+            if (col.GetComponent<Rigidbody2D>() == ballridi)
+            {
+                SetRigid(mass, grav, new Vector2(0, col.GetComponent<Rigidbody2D>().velocity.y), 0);
+            }
             isHold = false;
             isResert = false;
             isUIDisplay = false;
@@ -231,12 +235,12 @@ public class Push : MonoBehaviour
         if (setmass == 0)
         {
             // Only a mass of exactly 0 puts the object under the player; any other mass puts it
-            // under the Grid object.
+            // under the Grid object, or at the root in a scene without one.
             ballridi.transform.parent = transform.parent.transform;
         }
         else
         {
-            ballridi.transform.parent = GridTransform.transform;
+            ballridi.transform.parent = GridTransform;
         }
         //ホールドしている時は最も大きくしておく
 

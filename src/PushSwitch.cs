@@ -134,7 +134,8 @@ public class PushSwitch : MonoBehaviour
     public void SpriteSet()
     {
         animator = GetComponent<Animator>();
-        Goal goal = GameObject.FindWithTag("Goal").GetComponent<Goal>();
+        GameObject goalObject = GameObject.FindWithTag("Goal");
+        Goal goal = goalObject != null ? goalObject.GetComponent<Goal>() : null;
         if (goal == null)
         {
             return;

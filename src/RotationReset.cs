@@ -12,9 +12,9 @@ public class RotationReset : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Each frame this object takes the negated quaternion z component of the parent's local
-        // rotation as its z angle.
-        float anglez = transform.parent.transform.localRotation.z;
+        // Each frame this object takes the negated z angle of the parent's local rotation, which
+        // cancels the parent's turn.
+        float anglez = transform.parent.transform.localEulerAngles.z;
         transform.SetAngleZ(-anglez);
     }
 }

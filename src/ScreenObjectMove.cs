@@ -78,4 +78,8 @@ public class ScreenObjectMove : MonoBehaviour {
         if(!col.transform.name.Contains("ScreenObject")){return;}
         Add(col);
     }
+    // No stay callback comes once nothing touches it any more, so each contact that ends leaves the list.
+    private void OnTriggerExit2D(Collider2D col){
+        Remove(col);
+    }
 }

@@ -11,7 +11,10 @@ public class TestScript : MonoBehaviour
     void Start()
     {
         part = GetComponent<ParticleSystem>();
-        // A fixed seed makes every replay emit the same particles.
+        // A fixed seed makes every replay emit the same particles. The seed is only taken while the
+        // system is stopped and its automatic seed is off.
+        part.Stop(true, ParticleSystemStopBehavior.StopEmittingAndClear);
+        part.useAutoRandomSeed = false;
         part.randomSeed = 1;
     }
 

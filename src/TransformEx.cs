@@ -64,11 +64,14 @@ public static class TransformEx
         return t.eulerAngles.z;
     }
 
+    /// <summary>
+    /// 親から見たZ軸の角度(度)を変える
+    /// </summary>
     public static void SetAngleZ(this Transform t, float angle)
     {
-        Vector3 euler = t.eulerAngles;
+        Vector3 euler = t.localEulerAngles;
         euler.z = angle;
-        t.eulerAngles = euler;
+        t.localEulerAngles = euler;
     }
 
     /// <summary>

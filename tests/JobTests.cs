@@ -189,6 +189,19 @@ public class JobTests
         Game.Until(() => Game.Scene != "Extra1", "", 300);
     }
 
+    // Job 8: a copy that leaves the screen (the piece out of the camera's view) stops carrying the hero at once.
+    [Fact]
+    public void Job8_ACopyGoneFromUnderTheHeroCarriesHimNoMore()
+    {
+        Game.Boot("Extra1");
+        Game.Play("240", "140 X RightArrow", "110 RightArrow", "1 RightArrow Z", "45 RightArrow", "30");
+        var carry = Game.Hero.transform.Find("check").GetComponent<ScreenObjectMove>();
+        Game.Until(() => Game.Find("FloorScreenObject(Clone)") == null, "X DownArrow", 60);
+        Game.Play("2 X DownArrow");
+        Assert.True(Game.Hero.GetComponent<Rigidbody2D>().velocity.y < -10);   // falling, the camera still moving
+        Assert.False(carry.IsCarry());
+    }
+
     [Theory]
     [InlineData("Stage3", "needle")]
     [InlineData("Stage3", "block")]

@@ -170,7 +170,7 @@ public class MoreJobTests
     static float Upright(Transform t) => (t.eulerAngles.z % 360 + 540) % 360 - 180;
 
     // 18: the stage-start door removes itself when its animation ends (DestroyAnimation); the gear's bolt stays
-    // upright while the gear spins (RotationReset).
+    // upright while the gear spins (RotationReset), and so does a turned block's floor check (FloorCheck).
     [Fact]
     public void DoorDestroysItselfAndBoltStaysUpright()
     {
@@ -178,6 +178,14 @@ public class MoreJobTests
         Game.Until(() => Game.Find("Door(Clone)") != null, "", 300);
         Game.Until(() => Game.Find("Door(Clone)") == null, "", 60);
         Game.Until(() => Math.Abs(Upright(Game.Find("Gear").transform)) > 45, "", 60);
-        Assert.InRange(Upright(Game.Find("Bolt").transform), -1f, 1f);
+        Assert.InRange(Upright(Game.Find("Bolt").transform), -0.01f, 0.01f);
+
+        Game.Boot("Stage3");
+        Game.Play("240");
+        var block = Game.Find("Block");
+        block.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        block.transform.rotation = Quaternion.Euler(0, 0, 90);
+        Game.Play("1");
+        Assert.InRange(Upright(block.GetComponentInChildren<FloorCheck>().transform), -0.01f, 0.01f);
     }
 }

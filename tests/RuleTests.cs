@@ -210,6 +210,7 @@ public class RuleTests
     [InlineData(new float[] { -80, -10, 80, -10, 80, 10, -80, 10 }, 4, 3200)]            // inside: unchanged
     [InlineData(new float[] { -200, -200, 200, -200, 200, 200, -200, 200 }, 4, 32400)]   // covering it: the frame
     [InlineData(new float[] { -200, -200, 320, -200, -200, 320 }, 5, 30600)]             // three corners inside
+    [InlineData(new float[] { -200, 200, 200, 200, 200, -200, -20, -200, -50, -50, -200, -20 }, 6, 30480)]   // three, a vertex inside
     [InlineData(new float[] { 40, -10, 140, -10, 140, 10, 40, 10 }, 4, 1000)]            // across a side, no corner
     [InlineData(new float[] { -200, -10, 200, -10, 200, 10, -200, 10 }, 4, 3600)]        // across the frame, no corner
     [InlineData(new float[] { 40, 40, 140, 40, 140, 140, 40, 140 }, 4, 2500)]            // one corner inside
@@ -234,7 +235,8 @@ public class RuleTests
     }
 
     // EmbeddedReset: a block overlapping the floor is embedded once the overlap has lasted framTime (0.05 s, three
-    // frames); leaving the floor restarts the count; a needle embeds it at once.
+    // frames); leaving the floor restarts the count, each time (and the block's and the hero's ground checks let
+    // go); a needle embeds it at once.
     [Fact]
     public void EmbeddedAfterAnUnbrokenOverlap()
     {
@@ -259,6 +261,70 @@ public class RuleTests
         Put(230, -324);         // resting on the needles
         Game.Play("1");
         Assert.Equal(2, embedded.Count);
+        Game.Play("120");
+        block.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        Put(-250, -205);        // into the floor, out, back in, out again: each leave stops the count
+        Game.Play("1");
+        Put(-250, -100);
+        Game.Play("1");
+        Put(-250, -205);
+        Game.Play("1");
+        Put(-250, -100);
+        Game.Play("4");
+        Assert.Equal(2, embedded.Count);
+        Assert.False(((BoolReactiveProperty)Game.Field(block.GetComponent<CarryObject>(), "isGround")).Value);
+        var ground = Game.Hero.GetComponentInChildren<JumpScript>().isGround;   // the hero's feet, the same way
+        foreach (var y in new[] { -100f, -160f, -100f })
+        {
+            Game.Hero.transform.position = new Vector3(-560, y, 0);
+            Game.Play("1");
+        }
+        Assert.False(ground.Value);
+    }
+
+    // A scene without one of the objects the scripts look up by name or tag still runs: CarryObject's fade check with
+    // only one wipe, PauseManager with no buttons (Escape still pauses), PauseScene with no StartManager, and a
+    // switch with no goal.
+    [Fact]
+    public void ScenesWithoutAnOptionalObject()
+    {
+        Game.Boot("Stage3");
+        Game.Play("240");
+        Game.Find("FadeOut").name = "Gone";
+        Assert.False((bool)Game.Call(Game.Find("Block").GetComponent<CarryObject>(), "IsFade"));
+        Game.Find("Goal").tag = "Untagged";
+        Game.Get<PushSwitch>("Switch").SpriteSet();
+
+        Game.Boot("Credit");
+        var menu = Game.Get<PauseManager>("PauseMenu");
+        menu.pauseButtons = null;
+        Game.Play("120", "1 Escape", "1");
+        Assert.True(menu.IsPause());
+
+        Game.Boot("Stage1");
+        Game.Find("StartManager").name = "Other";
+        Game.Play("240", "1 Escape", "1");
+        Assert.True((bool)Game.Field(Game.Get<PauseScene>("Pause"), "isPause"));
+    }
+
+    // Push: a body it never took (touched from a ladder) is left alone when the hero leaves it; in a scene without
+    // a Grid, a held ball goes to the root and is pushed at the holding speed.
+    [Fact]
+    public void PushTakesAndGivesBackOnlyItsOwnBody()
+    {
+        Game.Boot("Stage3");
+        Game.Play("240");
+        var push = Game.Hero.GetComponentInChildren<Push>();
+        var ball = Game.Find("Ball");
+        Game.Call(push, "OnTriggerExit2D", ball.GetComponent<Collider2D>());
+        Assert.Same(Game.Find("Grid").transform, ball.transform.parent);
+
+        typeof(Push).GetField("GridTransform", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(push, null);
+        Game.Play("34 RightArrow");                            // against the ball
+        float x0 = ball.transform.position.x;
+        Game.Play("60 RightArrow C");
+        Assert.Null(ball.transform.parent);
+        Assert.InRange(ball.transform.position.x - x0, 50f, 70f);
     }
 
     // Stage2's ladder and one-way floor: at the foot of the ladder down neither climbs nor drops through the solid

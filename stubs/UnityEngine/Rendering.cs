@@ -170,10 +170,14 @@ namespace UnityEngine
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
     }
 
+    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
+
     public class ParticleSystem : Component
     {
         public uint randomSeed { get; set; }
+        public bool useAutoRandomSeed { get; set; } = true;
         public void Emit(int count) { }
+        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { }
         public void Simulate(float t, bool withChildren, bool restart) { }
     }
 }

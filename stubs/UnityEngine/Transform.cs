@@ -25,6 +25,7 @@ namespace UnityEngine
             set => localRotation = p is null ? value : p.rotation.inverse * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 lossyScale
         {
             get
