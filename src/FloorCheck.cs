@@ -29,7 +29,7 @@ public class FloorCheck : MonoBehaviour
     void Update()
     {
         // The negated angle of the parent cancels its turn, so the check stays level.
-        var parentRot = this.transform.parent.transform.localEulerAngles.z;
+        var parentRot = this.transform.parent.localEulerAngles.z;
 
         this.transform.SetAngleZ(-parentRot);
 

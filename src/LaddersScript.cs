@@ -200,7 +200,7 @@ public class LaddersScript : MonoBehaviour
             return;
         // isTop when the ladder centre is at least 40 below the player's local y; from the top,
         // down starts the climb, from below, up does.
-        isTop = ladCenterPos.y <= player.transform.localPosition.y - 40 ? true : false;
+        isTop = ladCenterPos.y <= player.transform.localPosition.y - 40;
         if (isTop)
         {
             isClimbLadder = InputManager.instance.GetDownDown();

@@ -18,8 +18,8 @@ public class OneWayWallCollision : MonoBehaviour
 	/// </summary>
 	private List<GameObject> realOneWayWall = new List<GameObject>();
 
-	private UniRx.StringReactiveProperty hitName = new StringReactiveProperty(string.Empty);
-	private UniRx.StringReactiveProperty exitHitName = new StringReactiveProperty(string.Empty);
+	private StringReactiveProperty hitName = new StringReactiveProperty(string.Empty);
+	private StringReactiveProperty exitHitName = new StringReactiveProperty(string.Empty);
 
 	private Vector3 OneWayWallPos;
 

@@ -250,13 +250,11 @@ public class PlayerControl : MonoBehaviour
             return;
         }
 
-        if ((state.Value == PlayerState.ControlPlayer && InputManager.instance.GetKey(Code.Camera)) ||
-                 (state.Value == PlayerState.ControlPlayer && InputManager.instance.GetKey(Code.Camera)))
+        if (state.Value == PlayerState.ControlPlayer && InputManager.instance.GetKey(Code.Camera))
         {
             state.Value = PlayerState.ControlCamera;
         }
-        else if ((state.Value == PlayerState.ControlCamera && InputManager.instance.GetKeyUp(Code.Camera)) ||
-                 (state.Value == PlayerState.ControlCamera && InputManager.instance.GetKeyUp(Code.Camera)))
+        else if (state.Value == PlayerState.ControlCamera && InputManager.instance.GetKeyUp(Code.Camera))
         {
             state.Value = PlayerState.ControlPlayer;
         }
@@ -596,7 +594,7 @@ public class PlayerControl : MonoBehaviour
 
             // On top means the ladder centre is at least 40 below the hero. This must be read
             // before ladCenterPos is zeroed.
-            ladScript.isTop = ladScript.ladCenterPos.y <= this.transform.localPosition.y - 40 ? true : false;
+            ladScript.isTop = ladScript.ladCenterPos.y <= this.transform.localPosition.y - 40;
             ladScript.ladCenterPos = Vector2.zero;
 
             this.GetComponent<OneWayWallCollision>().SetCollision(false);
@@ -652,7 +650,7 @@ public class PlayerControl : MonoBehaviour
             anm.SetBool("isIn", true);
             if(SceneManager.GetActiveScene().name != "Opening")
             {
-                anm.SetBool("isWalk", isResult ? true : false);
+                anm.SetBool("isWalk", isResult);
             }
             anm.SetBool("isJump", false);
             anm.SetBool("isFall", false == jumpScript.isGround.Value && false == jumpScript.isJump && false == ladScript.isClimbLadder);

@@ -113,7 +113,7 @@ public class ProjectCamera : MonoBehaviour
     {
         // Broad phase over the full view (twice the half-extents), rotated with the camera and
         // limited to projectMask layers.
-        var colliders = UnityEngine.Physics2D.OverlapBoxAll(transform.position, cameraSize * 2, transform.eulerAngles.z, projectMask);
+        var colliders = Physics2D.OverlapBoxAll(transform.position, cameraSize * 2, transform.eulerAngles.z, projectMask);
 
         foreach (var col in colliders)
         {
@@ -534,8 +534,6 @@ public class ProjectCamera : MonoBehaviour
             // scale 0.5, an object 20 units right of the camera centre lands 40 units right of the
             // screen.
             var pos = screen.position + transform.InverseTransformPoint(objectTransform.position);
-            var rot = transform.rotation;
-            rot.eulerAngles = new Vector3(rot.eulerAngles.x, rot.eulerAngles.y, transform.eulerAngles.z);
             // Inverse of the camera scale, e.g. object 1 under camera 0.5 gives 2, matching the
             // offset above.
             var scale = new Vector3(objectTransform.localScale.x / transform.localScale.x, objectTransform.localScale.y / transform.localScale.y, 1);

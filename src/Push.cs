@@ -92,7 +92,7 @@ public class Push : MonoBehaviour
         // forced off.
         if (anim.GetBool("isHold") == true)
         {
-            anim.SetBool("isWalk", veloc.x == 0 ? false : true);
+            anim.SetBool("isWalk", veloc.x != 0);
         }
         if (anim.GetBool("isHold") == true)
         {
@@ -138,9 +138,7 @@ public class Push : MonoBehaviour
             {
                 if (InputManager.instance.GetKey(Code.Hold))
                 {
-                    {
-                        isHold = true;
-                    }
+                    isHold = true;
                 }
                 else if (InputManager.instance.GetKeyUp(Code.Hold))
                 {
@@ -236,7 +234,7 @@ public class Push : MonoBehaviour
         {
             // Only a mass of exactly 0 puts the object under the player; any other mass puts it
             // under the Grid object, or at the root in a scene without one.
-            ballridi.transform.parent = transform.parent.transform;
+            ballridi.transform.parent = transform.parent;
         }
         else
         {
@@ -248,7 +246,6 @@ public class Push : MonoBehaviour
 
         ballridi.gravityScale = setgrivate;
 
-        velocity = ballridi.velocity;
         // The stored velocity is the one just applied, and Animation uses it to choose push or
         // pull.
         velocity = vel;
@@ -274,13 +271,13 @@ public class Push : MonoBehaviour
         }
         Vector2 pos = tran.position;
         // The object is placed 35 units from the player, on the side where it already is.
-        if (pos.x - transform.parent.transform.position.x > 0)
+        if (pos.x - transform.parent.position.x > 0)
         {
-            tran.SetLocalPosX(transform.parent.transform.position.x + 35);
+            tran.SetLocalPosX(transform.parent.position.x + 35);
         }
         else
         {
-            tran.SetLocalPosX(transform.parent.transform.position.x - 35);
+            tran.SetLocalPosX(transform.parent.position.x - 35);
         }
         isResert = true;
     }

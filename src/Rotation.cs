@@ -12,7 +12,7 @@ public class Rotation : MonoBehaviour
     {
         // Spins every frame without a switch, otherwise only while switchOn; speed is degrees per
         // frame.
-        flag = (pushSwitch == null) ? true : false;
+        flag = pushSwitch == null;
     }
 
     private void Update()

@@ -14,7 +14,7 @@ public class RotationReset : MonoBehaviour
     {
         // Each frame this object takes the negated z angle of the parent's local rotation, which
         // cancels the parent's turn.
-        float anglez = transform.parent.transform.localEulerAngles.z;
+        float anglez = transform.parent.localEulerAngles.z;
         transform.SetAngleZ(-anglez);
     }
 }

@@ -324,8 +324,7 @@ public class SelectStage : MonoBehaviour
 		// Since velocity has at most one non-zero axis, at most one Set fires per frame.
 		for (int i = 0; i < selectScenes.Count; i++)
 		{
-			int num = i;
-			switch (num)
+			switch (i)
 			{
 				case 0:
 					//上

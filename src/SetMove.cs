@@ -39,7 +39,7 @@ public class SetMove : MonoBehaviour
 		liftMove = box.GetComponent<LiftMove>();
 
 		if (box.transform.Find("Ladders") != null) laddersLiftMove = box.transform.Find("Ladders").GetComponent<LiftMove>();
-		endObj = transform.transform.Find("EndPos").gameObject;
+		endObj = transform.Find("EndPos").gameObject;
 	}
 
 	void Start()
@@ -180,7 +180,7 @@ public class SetMove : MonoBehaviour
 		{
 			flag = !flag;
 			max = true;
-			timeFlag = (switchs == null) ? true : false;
+			timeFlag = switchs == null;
 		}
 		else
 		{

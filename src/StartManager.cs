@@ -367,7 +367,7 @@ public class StartManager : MonoBehaviour
 
 		var scene = SceneManager.GetActiveScene();
 
-		int stage = +3;
+		int stage = 3;
 
 		var name = list[ scene.buildIndex - stage ];
 

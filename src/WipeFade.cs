@@ -110,7 +110,7 @@ public class WipeFade : MonoBehaviour
         if (player == null)
         {
             // With no player the wipe sits at a fixed (640, 360).
-            transform.SetPos2D(Vector2.zero + new Vector2(640, 360));
+            transform.SetPos2D(new Vector2(640, 360));
             return;
         }
         if (clearPos != Vector2.zero)
