@@ -120,7 +120,6 @@ class ParentLine: MonoBehaviour
         {
             //親オブジェクトからカラーを取る。なかったら取る
             Color OpenCol = transform.parent.GetComponent<SelectStage>().OpenColor;
-            Color CloseCol = transform.parent.GetComponent<SelectStage>().CloseColor;
             //色を設定
             line.startColor = OpenCol;
             line.endColor = OpenCol;
@@ -354,18 +353,15 @@ class ParentLine: MonoBehaviour
         //垂直方向から先に決める
         if (Top != null)
         {
-            Vector3 top = Top.transform.position;
-            pos.x = top.x;
+            pos.x = Top.transform.position.x;
         }
         else if (Bottom != null)
         {
-            Vector3 bottom = Bottom.transform.position;
-            pos.x = bottom.x;
+            pos.x = Bottom.transform.position.x;
         }
         if (Left != null)
         {
-            Vector3 left = Left.transform.position;
-            pos.y = left.y;
+            pos.y = Left.transform.position.y;
         }
         else if (Right != null)
         {

@@ -158,8 +158,6 @@ public class PauseManager : MonoBehaviour
             return;
         }
 
-        float position = cursor.transform.localPosition.y;
-
         // Option 0 closes the menu with no fade or scene change.
         if (number == 0)
         {

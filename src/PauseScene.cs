@@ -156,11 +156,9 @@ public class PauseScene : MonoBehaviour
 
     private void NumberSet()
     {
-        int length = 0;//文字列数
-
         // One image per decimal digit; skipRemit 12 gives "1" and "2". This assumes skipRemit is
         // zero or more so that every character is a digit.
-        length = StageManager.skipRemit.ToString().Length;
+        int length = StageManager.skipRemit.ToString().Length;//文字列数
         Sprite[] nums = Resources.LoadAll<Sprite>("PixelSprite/Number");
 
         numChilds = new GameObject[length];

@@ -616,7 +616,7 @@ public class PlayerControl : MonoBehaviour
         {
             //障害物の名前を取得
             hitName.Value = result.tag;
-            ladScript.ladCenterPos = new Vector2(result.transform.GetPos2D().x, result.transform.GetPos2D().y);
+            ladScript.ladCenterPos = result.transform.GetPos2D();
         }
         else
         {
@@ -897,7 +897,7 @@ public class PlayerControl : MonoBehaviour
         }
         this.gameObject.SetActive(false);
         // Spawned after deactivation, using the hero's last position.
-        GameObject particle = Instantiate(deadParticle, transform.position, Quaternion.identity);
+        Instantiate(deadParticle, transform.position, Quaternion.identity);
 
         Camera.main.GetComponent<ShakeCamera>().Shake(50.0f);
 

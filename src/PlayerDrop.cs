@@ -99,8 +99,7 @@ public class PlayerDrop : MonoBehaviour
         //半径と縦横の速さとサイズとスピード
         transform.SetScale(sizeCurve.Evaluate(rate) * maxSize);
         // rate goes from 0 to 1 over frame seconds and keeps rising afterwards.
-        float r = radiusCurve.Evaluate(rate);
-        radius = r * maxRadius;
+        radius = radiusCurve.Evaluate(rate) * maxRadius;
         float Speed = speedCurve.Evaluate(rate) * maxSpeed;
         // Position is absolute, on a circle around the world origin, with its phase following
         // Time.time times the speed.

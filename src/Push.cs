@@ -128,8 +128,7 @@ public class Push : MonoBehaviour
                 return;
             }
 
-            Rigidbody2D col2d = col.transform.GetComponent<Rigidbody2D>();
-            GetRigidParameters(col2d);
+            GetRigidParameters(col.transform.GetComponent<Rigidbody2D>());
 
             // Hold is rebuilt every stay frame, so it is true only while Hold is pressed and Jump
             // is not.

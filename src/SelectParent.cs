@@ -157,7 +157,7 @@ public class SelectParent : MonoBehaviour {
         for(int i=0;i<sceneNames.Count();i++){
             GameObject obj=(GameObject)Resources.Load("Prefab/SceneBox");
             Transform parent=this.transform;
-            GameObject boxObj=Instantiate(obj,parent.position,Quaternion.identity,parent);
+            Instantiate(obj,parent.position,Quaternion.identity,parent);
         }
     }
 

@@ -522,7 +522,7 @@ public class SelectStage : MonoBehaviour
 		if (GameObject.Find("FadeIn").GetComponent<WipeFade>().Playing()) return;
 
 		if (!InputManager.instance.Decision()) return;
-		if (!stages[nowNum].GetComponent<ParentLine>().Select) return;
+		if (!stages[nowNum].Select) return;
 
 		StageManager.Number = nowNum;
 		AudioManager.instance.PlayOnShot(AudioKey.Decision);

@@ -48,8 +48,7 @@ public class SelectStageTexture : MonoBehaviour
 	//ステージの画像を探す
 	private void StageTexture()
 	{
-		Sprite[] sprites = Resources.LoadAll<Sprite>("StageTexture/Capture");
-		stages = sprites;
+		stages = Resources.LoadAll<Sprite>("StageTexture/Capture");
 	}
 
 	//StageTextureの処理

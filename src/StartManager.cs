@@ -334,9 +334,7 @@ public class StartManager : MonoBehaviour
 		GameObject transObject = GameObject.Find( "NamePallet" );
 		sceneName = transObject.transform.GetChild( 0 ).GetComponent<Text>();
 		sceneName.gameObject.SetActive( true );
-		var Text = GetStageName();
-
-		sceneName.text = Text;
+		sceneName.text = GetStageName();
 
 		var color = sceneName.color;
 		// The name starts fully transparent, and NameScript fades it.
@@ -393,8 +391,6 @@ public class StartManager : MonoBehaviour
 		{
 			return;
 		}
-
-		PlayerControl p = player.GetComponent<PlayerControl>();
 
 		var color = sceneName.color;
 		// alpha grows by deltaTime/1000, and the sine peaks at alpha 1/360 (about 2.8 s) and

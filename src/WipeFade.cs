@@ -138,8 +138,7 @@ public class WipeFade : MonoBehaviour
 
     public void SetPos(Vector3 center)
     {
-        Vector2 pos = center;
-        transform.SetPos2D(pos);
+        transform.SetPos2D(center);
     }
 
     /// <summary>
@@ -162,16 +161,14 @@ public class WipeFade : MonoBehaviour
     public bool Playing()
     {
         // True only from the first advanced frame until the fade ends.
-        bool flag = currentFrame > 0 && fadeFinish == false;
-        return flag;
+        return currentFrame > 0 && fadeFinish == false;
     }
 
     public float nowTime
     {
         get {
             // Seconds into the fade, from the same counter Play uses.
-            float time = currentFrame / framerate;
-            return time;
+            return currentFrame / framerate;
         }
         
     }
