@@ -13,11 +13,11 @@ public class ButtonsManager : MonoBehaviour
 
         // Records the world y of each direct child, in hierarchy order, after any entries already
         // in the list.
-        foreach (Transform i in transform)
+        foreach (Transform child in transform)
         {
             if (j >= 0)
             {
-                yPositionList.Add(i.transform.position.y);
+                yPositionList.Add(child.position.y);
             }
             j++;
         }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Capture : MonoBehaviour
 {
-    private	string fileName;
+    private	string dataPath;
 	private	string addressName;
 	private	string photoName;
 	private Camera captureCamera;
@@ -14,13 +14,13 @@ public class Capture : MonoBehaviour
 	{
 		// The path becomes dataPath/Resources/StageTexture/Capture/<scene name>.png, and that
 		// folder must already exist.
-		string path = fileName + addressName + photoName;
+		string path = dataPath + addressName + photoName;
 		System.IO.File.WriteAllBytes(path, bytes);
 	}
 
 	private void SetName()
 	{
-		fileName = Application.dataPath;
+		dataPath = Application.dataPath;
 		addressName = "/Resources/StageTexture/Capture";
 		photoName = @"/" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + ".png";
 	}

@@ -114,11 +114,11 @@ public class GimmickRuleManager : MonoBehaviour
         embeddedReset.Reset();
     }
 
-    private void PlayGimmickCollider(GameObject list, bool flag)
+    private void PlayGimmickCollider(GameObject gimmick, bool flag)
 	{
-		Physics2D.IgnoreCollision(list.GetComponent<PolygonCollider2D>(), player.GetComponent<PolygonCollider2D>(), flag);
-		Physics2D.IgnoreCollision(list.transform.GetChild(0).GetComponent<Collider2D>(), player.GetComponent<PolygonCollider2D>(), flag);
-		var onBlock = list.transform.GetChild(list.transform.childCount - 1).gameObject;
+		Physics2D.IgnoreCollision(gimmick.GetComponent<PolygonCollider2D>(), player.GetComponent<PolygonCollider2D>(), flag);
+		Physics2D.IgnoreCollision(gimmick.transform.GetChild(0).GetComponent<Collider2D>(), player.GetComponent<PolygonCollider2D>(), flag);
+		var onBlock = gimmick.transform.GetChild(gimmick.transform.childCount - 1).gameObject;
 		onBlock.gameObject.SetActive(flag);
 		for (int i = 0; i < onBlock.GetComponents<Collider2D>().Length; i++)
 		{

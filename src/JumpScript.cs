@@ -54,10 +54,10 @@ public class JumpScript : MonoBehaviour
                     // Landing squash is 1.4 times as wide and 0.6 times as tall.
                     dynamicScaler.ChangeScaleX(1.4f);
                     dynamicScaler.ChangeScaleY(0.6f);
-                    Vector3 dir = transform.parent.position;
+                    Vector3 pos = transform.parent.position;
                     // Smoke spawns 40 units below the parent, at the feet.
-                    dir.y -= 40;
-                    Instantiate(groundSmokeParticle, dir, Quaternion.identity);
+                    pos.y -= 40;
+                    Instantiate(groundSmokeParticle, pos, Quaternion.identity);
                     transform.parent.GetComponent<LaddersScript>().isClimbLadder = false;
                     if (!transform.parent.GetComponent<LaddersScript>().isClimbLadder)
                     {
@@ -104,25 +104,25 @@ public class JumpScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Vector3 dir = Vector3.zero;
-        Vector2 wid = Vector2.zero;
+        Vector3 pos = Vector3.zero;
+        Vector2 size = Vector2.zero;
         if (!transform.parent.GetComponent<LaddersScript>().isClimbLadder)
         {
-            dir = transform.parent.position;
+            pos = transform.parent.position;
             // On foot the probe is a 32x10 box centred 36 below the parent; while climbing it is a
             // thin 32x2 strip 40 below.
-            dir.y -= 36;
-            wid = new Vector2(32, 10);
+            pos.y -= 36;
+            size = new Vector2(32, 10);
         }
         else
         {
-            dir = transform.parent.position;
-            dir.y -= 40;
-            wid = new Vector2(32, 2);
+            pos = transform.parent.position;
+            pos.y -= 40;
+            size = new Vector2(32, 2);
         }
 	     //地面にいる判定
         List<Collider2D> cols =
-        (Physics2D.OverlapBoxAll(dir, wid, 0.0f)
+        (Physics2D.OverlapBoxAll(pos, size, 0.0f)
              .Where(h => !(h.tag == "Player" && h.GetComponent<ProjectedObject>() != null))
              .Where(h => h.name != "check" && h.tag!="Camera" && h.tag!="Ladders" && h.tag!="Switch"&&h.tag!="Goal")).ToList();
 

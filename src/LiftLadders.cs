@@ -5,14 +5,14 @@ class LiftLadders: MonoBehaviour
 {
     private Vector3 move;
     private bool moveFlag;
-    private LiftMove box;
+    private LiftMove lift;
 
     private List<GameObject> list;
 
     private void Start()
     {
         
-        box = transform.parent.gameObject.GetComponent<LiftMove>();
+        lift = transform.parent.gameObject.GetComponent<LiftMove>();
 
         
         
@@ -22,8 +22,8 @@ class LiftLadders: MonoBehaviour
     private void Update()
     {
         //移動ベクトルの取得と移動のフラグの取得
-        move = box.Move();
-        moveFlag = box.MoveFlag();
+        move = lift.Move();
+        moveFlag = lift.MoveFlag();
 
         //移動のフラグがtrueなら処理をしない
         if (moveFlag) return;

@@ -9,7 +9,7 @@ public class LinesScript : MonoBehaviour
 
     private int beforeCount;
 
-    private bool flag;
+    private bool isInit;
 
     private List<Vector3> befPos;
 
@@ -36,9 +36,9 @@ public class LinesScript : MonoBehaviour
         SetLine();
 
         // The first edit-mode update only records count, so existing children are not deleted.
-        if (!flag)
+        if (!isInit)
         {
-            flag = true;
+            isInit = true;
             beforeCount = count;
             return;
         }
@@ -98,8 +98,8 @@ public class LinesScript : MonoBehaviour
     //LineRendererの設定を初期化して線の位置を設定する
     private void SetLine()
     {
-        // Nothing is drawn until the first Update has set flag.
-        if (!flag) return;
+        // Nothing is drawn until the first Update has set isInit.
+        if (!isInit) return;
 
         if (lines == null)
         {

@@ -44,10 +44,10 @@ public class PauseManager : MonoBehaviour
         }
 
         // Each child appends its own world y: one cursor position per row.
-        foreach (Transform i in buttonps.transform)
+        foreach (Transform child in buttonps.transform)
         {
-            Debug.Log(i.name);
-            yPositionList.Add(i.transform.position.y);
+            Debug.Log(child.name);
+            yPositionList.Add(child.position.y);
         }
 
         FlagInit();

@@ -215,9 +215,9 @@ public class PauseScene : MonoBehaviour
         // Counts branch stages not yet selected; 0 means there is nowhere to skip to, so index 0
         // (skip) is kept out of reach.
         int select = 0;
-        foreach (var obj in StageManager.GetBranchNumber(StageManager.Number))
+        foreach (var branch in StageManager.GetBranchNumber(StageManager.Number))
         {
-            if (!StageManager.Selects[obj])
+            if (!StageManager.Selects[branch])
             {
                 select++;
             }
@@ -436,12 +436,12 @@ public class PauseScene : MonoBehaviour
 
             // Marks every branch stage as selected. cnt ends as the number of newly opened stages,
             // and val holds the last one.
-            foreach (var obj in StageManager.GetBranchNumber(StageManager.Number))
+            foreach (var branch in StageManager.GetBranchNumber(StageManager.Number))
             {
                 cnt++;
-                if (StageManager.Selects[obj]) { cnt--; }
-                else { val = obj; }
-                StageManager.Selects[obj] = true;
+                if (StageManager.Selects[branch]) { cnt--; }
+                else { val = branch; }
+                StageManager.Selects[branch] = true;
             }
 
             //数減らして

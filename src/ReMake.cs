@@ -77,16 +77,16 @@ public class ReMake : MonoBehaviour
             {
                 continue;
             }
-            List<MonoBehaviour> children = target.transform.GetComponents<MonoBehaviour>().ToList();
+            List<MonoBehaviour> behaviours = target.transform.GetComponents<MonoBehaviour>().ToList();
 
-            foreach (var child in children)
+            foreach (var behaviour in behaviours)
             {
                 //ポインターの場合
-                if (child == child.GetComponent<OneFrameDestroy>())
+                if (behaviour == behaviour.GetComponent<OneFrameDestroy>())
                 {
                     continue;
                 }
-                child.enabled = isMake;
+                behaviour.enabled = isMake;
             }
         }
     }

@@ -6,23 +6,23 @@ public class Rotation : MonoBehaviour
     public float speed = 5;
 
     public PushSwitch pushSwitch;
-    private bool flag;
+    private bool isRotate;
 
     private void Start()
     {
         // Spins every frame without a switch, otherwise only while switchOn; speed is degrees per
         // frame.
-        flag = pushSwitch == null;
+        isRotate = pushSwitch == null;
     }
 
     private void Update()
     {
         if (pushSwitch != null)
         {
-            flag = pushSwitch.switchOn;
+            isRotate = pushSwitch.switchOn;
         }
 
-        if (!flag)
+        if (!isRotate)
         {
             return;
         }

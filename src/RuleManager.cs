@@ -28,7 +28,7 @@ public class RuleManager : MonoBehaviour
         fadeOut = GameObject.Find("FadeOut");
         ScreenSet();
         GoalSet();
-        Pause();
+        PauseSet();
         SetSelectNumber();
     }
 
@@ -61,7 +61,7 @@ public class RuleManager : MonoBehaviour
         Result();
     }
 
-    private void Pause()
+    private void PauseSet()
     {
         if (GameObject.Find("Pause") != null)
         {

@@ -60,19 +60,19 @@ public class SelectParent : MonoBehaviour {
 
     //おまけうんぬん
     private void ParamaterSet(){
-        var obj=new List<ParentLine>();
+        var lines=new List<ParentLine>();
         foreach(var chil in transform.GetChildrens()){
             if(chil.GetComponent<ParentLine>()!=null){
-                obj.Add(chil.GetComponent<ParentLine>());
+                lines.Add(chil.GetComponent<ParentLine>());
             }
         }
-        for(int i=0;i<obj.Count;i++){
+        for(int i=0;i<lines.Count;i++){
             // Children beyond the Extras count keep their prefab value.
             if(StageManager.Extras.Count<=i){return;}
             if(StageManager.Extras[i]){
-                obj[i].paramater=StageParamater.paramater.Extra;
+                lines[i].paramater=StageParamater.paramater.Extra;
             }else{
-                obj[i].paramater=StageParamater.paramater.Normal;
+                lines[i].paramater=StageParamater.paramater.Normal;
             }
         }
     }

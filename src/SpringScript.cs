@@ -17,21 +17,21 @@ public class SpringScript : MonoBehaviour
 	{
 		// Only Player, Block and Ball bounce, and each needs a Rigidbody2D.
 		if (col.gameObject.tag != "Player" && col.gameObject.tag != "Block" && col.gameObject.tag != "Ball") return;
-		Rigidbody2D Play_Rig = col.transform.GetComponent<Rigidbody2D>();
-		Vector2 Vec2 = Play_Rig.velocity;
+		Rigidbody2D rigid = col.transform.GetComponent<Rigidbody2D>();
+		Vector2 velocity = rigid.velocity;
 
 		// Flips the vertical speed and adds 100 away from the spring; the player gains 100 more
 		// with Space. E.g. -500 gives 600, or 700 with Space, capped at ±1200. A speed of zero
 		// stays zero.
-		Vec2.y = Vec2.y * -1;
-		if (Vec2.y > 0f) Vec2.y = Vec2.y + 100;
-		if (Vec2.y < 0f) Vec2.y = Vec2.y - 100;
-		if (Vec2.y > 0f && col.gameObject.tag == "Player") if (Input.GetKey(KeyCode.Space)) Vec2.y = Vec2.y + 100;
+		velocity.y = velocity.y * -1;
+		if (velocity.y > 0f) velocity.y = velocity.y + 100;
+		if (velocity.y < 0f) velocity.y = velocity.y - 100;
+		if (velocity.y > 0f && col.gameObject.tag == "Player") if (Input.GetKey(KeyCode.Space)) velocity.y = velocity.y + 100;
 
-		if (Vec2.y > 1200f) Vec2.y = 1200f;
-		if (Vec2.y < -1200f) Vec2.y = -1200f;
+		if (velocity.y > 1200f) velocity.y = 1200f;
+		if (velocity.y < -1200f) velocity.y = -1200f;
 
-		Play_Rig.velocity = Vec2;
+		rigid.velocity = velocity;
 
 	}
 

@@ -220,16 +220,16 @@ public static class StageManager
 		// The line format is "name:a,b,c", and only the part after the first colon is used. A line
 		// without a colon throws. Empty entries from doubled or trailing commas are dropped, so
 		// "x:4,,5," gives [4,5]. Non-numeric entries make Convert.ToInt32 throw.
-		string s2 = branch[ number ].Split( ':' )[ 1 ];
-		string[] n2 = s2.Split( ',' );
-		var list = new List<string>( n2 );
+		string numberText = branch[ number ].Split( ':' )[ 1 ];
+		string[] numbers = numberText.Split( ',' );
+		var list = new List<string>( numbers );
 		list.RemoveAll( ( string s ) => { return s == string.Empty; } );
-		n2 = list.ToArray();
+		numbers = list.ToArray();
 
-		int[] value = new int[n2.Length];
+		int[] value = new int[numbers.Length];
 
-		for ( int i = 0; i < n2.Length; ++i )
-			value[ i ] = System.Convert.ToInt32( n2[ i ] );
+		for ( int i = 0; i < numbers.Length; ++i )
+			value[ i ] = System.Convert.ToInt32( numbers[ i ] );
 		return value;
 	}
 

@@ -120,17 +120,17 @@ public class StartManager : MonoBehaviour
 
 		GoalSet();
 
-		AnimationClip coalClip = null;
+		AnimationClip goalClip = null;
 
-		ClipSet( ref coalClip );
+		ClipSet( ref goalClip );
 
-		if ( coalClip == null )
+		if ( goalClip == null )
 		{
 			return;
 		}
 		// The door counts as open once the current clip is "OpenIdle" or "Close". The door sound
 		// plays at most once here and never in the Opening scene.
-		if ( ClipName( coalClip.name ) )
+		if ( ClipName( goalClip.name ) )
 		{
 			if ( !isStartSound )
 			{
