@@ -189,7 +189,7 @@ public class Push : MonoBehaviour
             // Only the body last grabbed has its stored mass and gravity to get back.
             if (col.GetComponent<Rigidbody2D>() == ballridi)
             {
-                SetRigid(mass, grav, new Vector2(0, col.GetComponent<Rigidbody2D>().velocity.y), 0);
+                SetRigid(mass, grav, new Vector2(0, ballridi.velocity.y), 0);
             }
             isHold = false;
             isResert = false;
